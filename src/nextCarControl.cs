@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Single-car variant: moves by 2.7 units from the current position rather than to fixed lanes.
+/// </summary>
+public class nextCarControl : MonoBehaviour {
+	private bool IsplayTrue;
+	private float middlePoint;
+	public GameObject LeftCar;
+	public bool IsTheCarOnleft;
+
+
+
+	void Start () {
+		IsTheCarOnleft = true;
+		middlePoint = Screen.width / 2;
+	}
+	
+	// Update is called once per frame
+	void Update () {		
+		CheckMousepress ();
+	}
+
+	void CheckMousepress(){
+		if (GameManager.IsGameOver == true && GameManager.IsGameStart == true) {
+			// A move needs the pointer to be down on this object's control and a click in the same
+			// frame.
+			if (IsplayTrue == true && Input.GetMouseButtonDown (0)) {
+				FindObjectOfType<soundManager> ().ButtonPresssmusic ();
+				MoveLeftCar ();
+			}
+		}
+
+	}
+
+	public void pointerDown(){
+		IsplayTrue = true;
+	}
+	public void pointerDUp(){
+		IsplayTrue = false;
+	}
+
+	public void MoveLeftCar() {
+		if (IsTheCarOnleft == true) {
+			IsTheCarOnleft = false;
+			LeanTween.rotateZ (LeftCar.gameObject, -45f, 0.2f).setOnComplete (rotateLeftCar);
+			// Current world x is passed to moveLocalX, so the target is only correct while the
+			// car's parent has no offset.
+			LeanTween.moveLocalX (LeftCar, LeftCar.transform.position.x + 2.7f, 0.2f);
+		} else if (IsTheCarOnleft == false) {
+			LeanTween.rotateZ (LeftCar.gameObject, 45f, 0.2f).setOnComplete (rotateLeftCar);
+			LeanTween.moveLocalX (LeftCar, LeftCar.transform.position.x - 2.7f, 0.2f);
+			IsTheCarOnleft = true;
+		}
+	}
+
+	void rotateLeftCar(){
+		LeanTween.rotateZ (LeftCar.gameObject, 0f, 0.01f);	
+	}
+}

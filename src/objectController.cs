@@ -1,0 +1,161 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Attached to every falling shape; its tag decides whether touching a car scores or crashes and
+/// whether reaching the Destroyer ends the run.
+/// </summary>
+public class objectController : MonoBehaviour
+{
+    public GameManager GameManager_obj;
+    private Button pauseBtn;
+    public float Speed;
+    private bool IsStart;
+    public float timer;
+    private int countCircleAnimation;
+    private Vector3 movedown;
+    // Start is called before the first frame update
+    void Start()
+    {
+        pauseBtn = GameObject.Find("PauseBtn").transform.gameObject.GetComponent<Button>();
+        pauseBtn.interactable = true;
+        Speed = 6f;
+        IsStart = true;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+        moveSpawner();
+    }
+
+    private void moveSpawner()
+    {
+        // IsGameOver reads true while the run is live; once a crash or miss sets it false, shapes
+        // stop sliding down and freeze in place.
+        if (GameManager.IsGameOver)
+        {
+            // Moves a fixed 0.2 units per frame, so fall speed depends on frame rate.
+            movedown = new Vector3(0f, -0.2f, 0f);
+            transform.Translate(movedown);
+        }
+
+    }
+
+
+    private void OnCollisionEnter2D(Collision2D col)
+    {
+        // A caught circle plays the coin sound, adds score and removes itself, so it can never
+        // reach the Destroyer afterwards.
+        if (gameObject.tag == "greenCircle" || gameObject.tag == "yellowCircle")
+        {
+            if (col.gameObject.tag == "LeftCar" || col.gameObject.tag == "RightCar")
+            {
+
+                FindObjectOfType<soundManager>().coinCollectmusic();
+                FindObjectOfType<GameManager>().ScoreUpdate();
+                Destroy(gameObject);
+
+            }
+        }
+
+        // A circle reaching the Destroyer was missed, which ends the run; pause is disabled so the
+        // run cannot be resumed.
+        if (col.gameObject.tag == "Destroyer")
+        {
+            if (gameObject.tag == "greenCircle" || gameObject.tag == "yellowCircle")
+            {
+                Debug.Log("GameOver");
+                pauseBtn.interactable = false;
+
+                FindObjectOfType<soundManager>().notcoinCollectmusic();
+
+                StartCoroutine(circleAnimation());
+            }
+        }
+
+        // Squares that pass the cars are simply discarded with no penalty.
+        if (col.gameObject.tag == "Destroyer")
+        {
+            if (gameObject.tag == "greenSquare" || gameObject.tag == "yellowSquare")
+            {
+
+                Destroy(gameObject);
+
+            }
+        }
+
+        if (gameObject.tag == "greenSquare" || gameObject.tag == "yellowSquare")
+        {
+            if (col.gameObject.tag == "LeftCar" || col.gameObject.tag == "RightCar")
+            {
+
+                // Hitting a square ends the run; IsGameOver goes false here, which stops spawning
+                // and falling for every shape.
+                FindObjectOfType<GameManager>().Deth();
+
+                pauseBtn.interactable = false;
+
+                FindObjectOfType<soundManager>().CarCressmusic();
+
+                GameManager.IsGameOver = false;
+
+                Destroy(gameObject);
+
+                if (col.gameObject.tag == "LeftCar")
+                {
+                    // Both branches clone child 1 of the car that was hit and play it at the
+                    // square's position, so each car needs a ParticleSystem as its second child.
+                    var instance = Instantiate(col.gameObject.transform.GetChild(1).gameObject);
+
+                    instance.transform.position = transform.position;
+
+                    instance.GetComponent<ParticleSystem>().Play();
+                }
+                else
+                {
+                    var instance = Instantiate(col.gameObject.transform.GetChild(1).gameObject);
+
+                    instance.transform.position = transform.position;
+
+                    instance.GetComponent<ParticleSystem>().Play();
+                }
+            }
+
+
+        }
+    }
+
+    /// <summary>
+    /// Calls Deth and stops the run first, then blinks the missed circle: hidden, shown, hidden,
+    /// shown, 0.2 seconds apart.
+    /// </summary>
+    IEnumerator circleAnimation()
+    {
+        FindObjectOfType<GameManager>().Deth();
+
+        GameManager.IsGameOver = false;
+
+        Color A = this.gameObject.transform.GetComponent<SpriteRenderer>().color;
+
+        A.a = 0f;
+
+        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+
+        yield return new WaitForSeconds(0.2f);
+        // Color alpha is clamped to 0..1 when rendered, so 255 shows fully opaque.
+        A.a = 255f;
+
+        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        yield return new WaitForSeconds(0.2f);
+        A.a = 0f;
+
+        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        yield return new WaitForSeconds(0.2f);
+
+        A.a = 255f;
+        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+    }
+}
