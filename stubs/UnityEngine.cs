@@ -262,17 +262,9 @@ namespace UnityEngine
             }
             List<Object> dying = destroying.ToList();
             destroying.Clear();
-            foreach (Object obj in dying)
+            foreach (GameObject gameObject in dying.OfType<GameObject>())
             {
-                if (obj is GameObject gameObject)
-                {
-                    DestroyNow(gameObject);
-                }
-                else if (obj is Component component)
-                {
-                    component.destroyed = true;
-                    component.gameObject.components.Remove(component);
-                }
+                DestroyNow(gameObject);
             }
             Input.Release();
         }

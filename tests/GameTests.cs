@@ -73,12 +73,14 @@ public class GameTests
     [Fact]
     public void GameplayStartsOnTheTitleWithTutorialBannerBillingAndIconsFromPrefs()
     {
-        Begin();
+        Begin(wait: "2.9");
+        Said();
+        Game.Run("wait 0.2");
+        Assert.Contains("AdMob: rewarded video loaded", Said());
         Assert.Contains("| StartUI HowToPlayUI |", Game.State());
         Assert.EndsWith("| sound-on music-on", Game.State());
         Assert.True(Banner.IsOnScreen);
         Assert.True(InAppPurchase.isInited);
-        Assert.Contains("AdMob: rewarded video loaded", Said().Split("AudioSource.Play: background")[0]);
 
         PlayerPrefs.SetInt("IsFirstPlayAfterInstall", 1);
         PlayerPrefs.SetInt("IsSoundOn", 1);
