@@ -64,7 +64,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Engine.Active<T>().FirstOrDefault();
         }
     }
 
@@ -226,7 +226,7 @@ namespace UnityEngine
             frame++;
             Time.time = frame / 60f;
             SceneManager.LoadPending();
-            List<MonoBehaviour> waking = Behaviours().Where(b => !b.started).ToList();
+            List<MonoBehaviour> waking = Active<MonoBehaviour>().Where(b => !b.started).ToList();
             foreach (MonoBehaviour behaviour in waking.Where(b => !b.awoken))
             {
                 behaviour.awoken = true;
@@ -238,7 +238,7 @@ namespace UnityEngine
                 Send(behaviour, "Start");
             }
             Collide();
-            foreach (MonoBehaviour behaviour in Behaviours().Where(b => b.started).ToList())
+            foreach (MonoBehaviour behaviour in Active<MonoBehaviour>().Where(b => b.started).ToList())
             {
                 if (behaviour.gameObject.activeInHierarchy)
                 {
@@ -331,9 +331,10 @@ namespace UnityEngine
             return copy;
         }
 
-        private static IEnumerable<MonoBehaviour> Behaviours()
+        // The components of a type on the objects active in the hierarchy.
+        internal static IEnumerable<T> Active<T>()
         {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>();
+            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>();
         }
 
         // Messages are found by name, private ones too, as Unity finds them.
@@ -362,7 +363,7 @@ namespace UnityEngine
         // Each pair of colliders is told once when their boxes first overlap.
         private static void Collide()
         {
-            List<BoxCollider2D> boxes = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<BoxCollider2D>().ToList();
+            List<BoxCollider2D> boxes = Active<BoxCollider2D>().ToList();
             HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Count; i++)
             {
