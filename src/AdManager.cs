@@ -26,6 +26,7 @@ using UnityEngine.SceneManagement;
 		{
 			//Then destroy this. This enforces our singleton pattern, meaning there can only ever be one instance of an AdManager.
 			Destroy(gameObject);    
+			return;
 		}
 
 		//Sets this to not be destroyed when reloading scene

@@ -83,6 +83,7 @@ public class GameManager : MonoBehaviour {
 		if (PlayerPrefs.GetInt ("ShowAdd") == 0) {
 			ShowRewardedVideoAd ();
 			// Called when the user should be rewarded for watching a video.
+			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewarded -= HandleOnRewarded;
 			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewarded += HandleOnRewarded;
 			LoadRewardedVideoAd ();
 		}
@@ -117,8 +118,9 @@ public class GameManager : MonoBehaviour {
 	}
 	public void Deth(){
 
-		// Subscribed on every death; the handler resubscribes itself, so subscriptions accumulate
-		// over runs.
+		// Subscribed once per manager, however many deaths; the handler resubscribes itself and
+		// OnDestroy lets go of it.
+		GooglePlayManager.ActionScoreSubmited -= OnScoreSubmited;
 		GooglePlayManager.ActionScoreSubmited += OnScoreSubmited;
 		SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.SubmitScoreById("YOUR_LEADERBOARD_ID", score,string.Empty);
 		// Integer math: with best 10, threshold is 600 / 100 = 6, so a score of 7 earns the
@@ -180,7 +182,9 @@ public class GameManager : MonoBehaviour {
 		yellowParticle.Play ();
 	}
 	public void poseBtn_click(){
-		AndroidAdMobBannerInterstitial.Instance.ShowBanner ();
+		if (PlayerPrefs.GetInt ("ShowAdd") == 0) {
+			AndroidAdMobBannerInterstitial.Instance.ShowBanner ();
+		}
 		FindObjectOfType<soundManager> ().ButtonPresssmusic ();
 		GamePlay_panel.SetActive (false);
 		GamePlay_panel2.SetActive (false);
@@ -234,6 +238,9 @@ public class GameManager : MonoBehaviour {
 
 		// Resubscribing inside the handler keeps it attached for every later submission.
 		GooglePlayManager.ActionScoreSubmited += OnScoreSubmited;
+	}
+	void OnDestroy(){
+		GooglePlayManager.ActionScoreSubmited -= OnScoreSubmited;
 	}
 
 

@@ -22,6 +22,10 @@ public class GameStart : MonoBehaviour {
 		Invoke ("SceneLoad", 3f);
 	}
 
+	void OnDestroy(){
+		GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
+	}
+
 	void SceneLoad(){
 		SceneManager.LoadScene ("gameplay");
 	}

@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Single-car variant: moves by 2.7 units from the current position rather than to fixed lanes.
+/// Single-car variant: moves the car between its starting lane and the lane 2.7 units to its right.
 /// </summary>
 public class nextCarControl : MonoBehaviour {
 	private bool IsplayTrue;
 	private float middlePoint;
+	private float startLaneX;
 	public GameObject LeftCar;
 	public bool IsTheCarOnleft;
 
@@ -14,6 +15,7 @@ public class nextCarControl : MonoBehaviour {
 	void Start () {
 		IsTheCarOnleft = true;
 		middlePoint = Screen.width / 2;
+		startLaneX = LeftCar.transform.localPosition.x;
 	}
 	
 	// Update is called once per frame
@@ -44,12 +46,10 @@ public class nextCarControl : MonoBehaviour {
 		if (IsTheCarOnleft == true) {
 			IsTheCarOnleft = false;
 			LeanTween.rotateZ (LeftCar.gameObject, -45f, 0.2f).setOnComplete (rotateLeftCar);
-			// Current world x is passed to moveLocalX, so the target is only correct while the
-			// car's parent has no offset.
-			LeanTween.moveLocalX (LeftCar, LeftCar.transform.position.x + 2.7f, 0.2f);
+			LeanTween.moveLocalX (LeftCar, startLaneX + 2.7f, 0.2f);
 		} else if (IsTheCarOnleft == false) {
 			LeanTween.rotateZ (LeftCar.gameObject, 45f, 0.2f).setOnComplete (rotateLeftCar);
-			LeanTween.moveLocalX (LeftCar, LeftCar.transform.position.x - 2.7f, 0.2f);
+			LeanTween.moveLocalX (LeftCar, startLaneX, 0.2f);
 			IsTheCarOnleft = true;
 		}
 	}

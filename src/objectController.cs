@@ -37,8 +37,8 @@ public class objectController : MonoBehaviour
         // stop sliding down and freeze in place.
         if (GameManager.IsGameOver)
         {
-            // Moves a fixed 0.2 units per frame, so fall speed depends on frame rate.
-            movedown = new Vector3(0f, -0.2f, 0f);
+            // Falls Speed units per second, whatever the frame rate.
+            movedown = new Vector3(0f, -Speed * Time.deltaTime, 0f);
             transform.Translate(movedown);
         }
 
@@ -47,6 +47,13 @@ public class objectController : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D col)
     {
+        // Once a crash or miss has ended the run, a shape touching in the same frame, or later,
+        // neither scores nor ends the run again.
+        if (!GameManager.IsGameOver)
+        {
+            return;
+        }
+
         // A caught circle plays the coin sound, adds score and removes itself, so it can never
         // reach the Destroyer afterwards.
         if (gameObject.tag == "greenCircle" || gameObject.tag == "yellowCircle")

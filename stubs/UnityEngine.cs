@@ -218,11 +218,13 @@ namespace UnityEngine
         internal static int frame;
         private static HashSet<(BoxCollider2D, BoxCollider2D)> contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
-        // host: one frame of 1/60 s game time: a pending scene load, Awake and Start of new
+        // host: one frame of 1/60 s game time: the Destroys of the host's taps and keys (in Unity
+        // they come in the last frame's Update), a pending scene load, Awake and Start of new
         // behaviours, collisions (Unity's physics step comes before Update), Update, due Invokes and
         // coroutine steps, then the frame's Destroys.
         public static void RunFrame()
         {
+            DestroyPending();
             frame++;
             Time.time = frame / 60f;
             SceneManager.LoadPending();
@@ -260,13 +262,18 @@ namespace UnityEngine
                     }
                 }
             }
+            DestroyPending();
+            Input.Release();
+        }
+
+        private static void DestroyPending()
+        {
             List<Object> dying = destroying.ToList();
             destroying.Clear();
             foreach (GameObject gameObject in dying.OfType<GameObject>())
             {
                 DestroyNow(gameObject);
             }
-            Input.Release();
         }
 
         // host: a clean start, with every object gone, those kept across scene loads too.
@@ -396,6 +403,10 @@ namespace UnityEngine
             foreach (Transform child in gameObject.transform.children.ToList())
             {
                 DestroyNow(child.gameObject);
+            }
+            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList())
+            {
+                Send(behaviour, "OnDestroy");
             }
             gameObject.transform.parent = null;
             gameObject.destroyed = true;

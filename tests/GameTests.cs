@@ -112,9 +112,13 @@ public class GameTests
         Assert.NotEmpty(lanes);
         Assert.False(lanes.Contains(-4.04f) && lanes.Contains(-1.35f));
         Assert.False(lanes.Contains(1.35f) && lanes.Contains(4.04f));
+
+        GameObject falling = Drop("square", -1.35f, 5f);
+        Game.Run("wait 0.5");
+        Assert.Equal(2.0, falling.transform.position.y, 2);
     }
 
-    // The first shapes of a run reach the cars 0.7 s after Play: each test below is done sooner.
+    // The first shapes of a run reach the cars 1.4 s after Play: each test below is done sooner.
     [Fact]
     public void CarButtonsSwitchEachCarBetweenItsLanesWithATilt()
     {
@@ -147,6 +151,12 @@ public class GameTests
         Game.Run("tap LeftArea");
         Game.Run("wait 0.25");
         Assert.Contains("| cars -4.04 4.05 |", Game.State());
+
+        Game.Run("tap LeftArea");
+        Game.Run("wait 0.1");
+        Game.Run("tap LeftArea");
+        Game.Run("wait 0.25");
+        Assert.Contains("| cars -4.04 4.05 |", Game.State());
     }
 
     [Fact]
@@ -172,10 +182,13 @@ public class GameTests
         Game.Run("PlayBtn");
         UnityEngine.UI.Button pause = GameObject.Find("PauseBtn").GetComponent<UnityEngine.UI.Button>();
         Said();
+        Drop("square", -4.04f, -2.5f);
         Crash();
         Assert.False(GameManager.IsGameOver);
         Assert.False(pause.interactable);
-        Assert.Contains("AudioSource.Play: crash", Said());
+        string said = Said();
+        Assert.Contains("AudioSource.Play: crash", said);
+        Assert.Single(said.Split('\n'), line => line.StartsWith("Score Submit"));
         Assert.True(GameObject.Find("CrashParticle(Clone)").GetComponent<ParticleSystem>().isPlaying);
 
         Begin();
@@ -225,9 +238,9 @@ public class GameTests
         Game.Run("LeftBtn");
         Game.Run("wait 0.25");
         Drop("circle", -1.35f, -2.5f);
-        GameObject frozen = Drop("circle", 1.35f, 5f);
         Game.Run("wait 0.2");
         Crash();
+        GameObject frozen = Drop("square", -4.04f, -4f);
         Game.Run("wait 2");
         Game.Run("RetryBtn");
         Assert.True(frozen == null);
@@ -361,6 +374,8 @@ public class GameTests
         Assert.False(Banner.IsOnScreen);
         Game.Run("PlayBtn");
         Said();
+        Game.Run("PauseBtn");
+        Game.Run("ResumeBtn");
         Crash();
         Assert.DoesNotContain("AdMob", Said());
     }
