@@ -47,12 +47,15 @@ using UnityEngine.SceneManagement;
 
 	/// <summary>
 	/// Despite its name this shows an interstitial, then immediately requests the next one so a
-	/// later call has an ad ready.
+	/// later call has an ad ready; like AdManager's ad calls, only while "ShowAdd" is 0.
 	/// </summary>
 	public void ShowBanner()
 	{
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.StartInterstitialAd();
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.LoadInterstitialAd();
+		if (PlayerPrefs.GetInt("ShowAdd") == 0)
+		{
+			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.StartInterstitialAd();
+			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.LoadInterstitialAd();
+		}
 	}
 
 

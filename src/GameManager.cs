@@ -182,9 +182,7 @@ public class GameManager : MonoBehaviour {
 		yellowParticle.Play ();
 	}
 	public void poseBtn_click(){
-		if (PlayerPrefs.GetInt ("ShowAdd") == 0) {
-			AndroidAdMobBannerInterstitial.Instance.ShowBanner ();
-		}
+		AndroidAdMobBannerInterstitial.Instance.ShowBanner ();
 		FindObjectOfType<soundManager> ().ButtonPresssmusic ();
 		GamePlay_panel.SetActive (false);
 		GamePlay_panel2.SetActive (false);
