@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Owns the run state; note IsGameOver is true during play and false on the pause and retry
+/// Owns the run state; IsPlaying is true during play and false on the pause and retry
 /// screens.
 /// </summary>
 public class GameManager : MonoBehaviour {
@@ -12,7 +12,7 @@ public class GameManager : MonoBehaviour {
 	public Text score_retry;
 	public Text BestScore_star;
 	public Text bestScore_retry;
-	public static bool IsGameOver;
+	public static bool IsPlaying;
 	public static bool IsGameStart;
 	public GameObject restartUI;
 	public GameObject startUI;
@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour {
 		GamePlay_panel.SetActive (false);
 		GamePlay_panel2.SetActive (false);
 		IsGameStart = false;
-		IsGameOver = true;
+		IsPlaying = true;
 		startUI.SetActive (true);
 		restartUI.SetActive (false);
 		Pose_GameObjectUI.SetActive (false);
@@ -146,9 +146,9 @@ public class GameManager : MonoBehaviour {
 		}
 		score_retry.text = score.ToString ();
 		bestScore_retry.text = PlayerPrefs.GetInt ("BestScore").ToString ();
-		// Setting IsGameOver false stops input and hides the car buttons while the retry screen is
+		// Setting IsPlaying false stops input and hides the car buttons while the retry screen is
 		// up.
-		IsGameOver = false;
+		IsPlaying = false;
 		restartUI.SetActive (true);
 	}
 	public void reterBut_click(){
@@ -175,7 +175,7 @@ public class GameManager : MonoBehaviour {
 		Pose_GameObjectUI.SetActive (false);
 		// True here means a run is in progress; carController and nextCarControl accept input only
 		// while this and IsGameStart are both true.
-		IsGameOver = true;
+		IsPlaying = true;
 		carController.IsTheCarOnleft = true;
 		carController.IsTheCarOnRight = true;
 		greenParticle.Play ();
@@ -187,7 +187,7 @@ public class GameManager : MonoBehaviour {
 		GamePlay_panel.SetActive (false);
 		GamePlay_panel2.SetActive (false);
 		IsGameStart = false;
-		IsGameOver = false;
+		IsPlaying = false;
 		Pose_GameObjectUI.SetActive (true);
 	}
 	public void homeBtn_click(){

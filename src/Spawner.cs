@@ -17,7 +17,7 @@ public class Spawner : MonoBehaviour
     private void Update()
     {
         // Spawns only while a run has started and is not over.
-        if (GameManager.IsGameOver && GameManager.IsGameStart)
+        if (GameManager.IsPlaying && GameManager.IsGameStart)
         {
 
             if (Time.time > spawnTime)

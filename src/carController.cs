@@ -32,13 +32,13 @@ public class carController : MonoBehaviour {
 		CheckMousepress ();
 	}
 	void CheckMousepress(){
-		// Buttons show only while playing: GameManager uses IsGameOver == true together with
+		// Buttons show only while playing: GameManager uses IsPlaying == true together with
 		// IsGameStart == true to mean a run is active.
-		if (GameManager.IsGameOver == true && GameManager.IsGameStart == true) {
+		if (GameManager.IsPlaying == true && GameManager.IsGameStart == true) {
 			firstBtn.gameObject.SetActive (true);
 			secondBtn.gameObject.SetActive (true);
 		} 
-		if (GameManager.IsGameOver == false) {
+		if (GameManager.IsPlaying == false) {
 			firstBtn.gameObject.SetActive (false);
 			secondBtn.gameObject.SetActive (false);
 		}

@@ -24,7 +24,7 @@ public class nextCarControl : MonoBehaviour {
 	}
 
 	void CheckMousepress(){
-		if (GameManager.IsGameOver == true && GameManager.IsGameStart == true) {
+		if (GameManager.IsPlaying == true && GameManager.IsGameStart == true) {
 			// A move needs the pointer to be down on this object's control and a click in the same
 			// frame.
 			if (IsplayTrue == true && Input.GetMouseButtonDown (0)) {

@@ -33,9 +33,9 @@ public class objectController : MonoBehaviour
 
     private void moveSpawner()
     {
-        // IsGameOver reads true while the run is live; once a crash or miss sets it false, shapes
+        // IsPlaying reads true while the run is live; once a crash or miss sets it false, shapes
         // stop sliding down and freeze in place.
-        if (GameManager.IsGameOver)
+        if (GameManager.IsPlaying)
         {
             // Falls Speed units per second, whatever the frame rate.
             movedown = new Vector3(0f, -Speed * Time.deltaTime, 0f);
@@ -49,7 +49,7 @@ public class objectController : MonoBehaviour
     {
         // Once a crash or miss has ended the run, a shape touching in the same frame, or later,
         // neither scores nor ends the run again.
-        if (!GameManager.IsGameOver)
+        if (!GameManager.IsPlaying)
         {
             return;
         }
@@ -99,7 +99,7 @@ public class objectController : MonoBehaviour
             if (col.gameObject.tag == "LeftCar" || col.gameObject.tag == "RightCar")
             {
 
-                // Hitting a square ends the run; IsGameOver goes false here, which stops spawning
+                // Hitting a square ends the run; IsPlaying goes false here, which stops spawning
                 // and falling for every shape.
                 FindObjectOfType<GameManager>().Deth();
 
@@ -107,7 +107,7 @@ public class objectController : MonoBehaviour
 
                 FindObjectOfType<soundManager>().CarCressmusic();
 
-                GameManager.IsGameOver = false;
+                GameManager.IsPlaying = false;
 
                 Destroy(gameObject);
 
@@ -143,7 +143,7 @@ public class objectController : MonoBehaviour
     {
         FindObjectOfType<GameManager>().Deth();
 
-        GameManager.IsGameOver = false;
+        GameManager.IsPlaying = false;
 
         Color A = this.gameObject.transform.GetComponent<SpriteRenderer>().color;
 

@@ -172,7 +172,7 @@ public class GameTests
         Assert.True(square == null);
         Assert.Contains("| score 1 |", Game.State());
         Assert.Contains("AudioSource.Play: coin", Said());
-        Assert.True(GameManager.IsGameOver);
+        Assert.True(GameManager.IsPlaying);
     }
 
     [Fact]
@@ -184,7 +184,7 @@ public class GameTests
         Said();
         Drop("square", -4.04f, -2.5f);
         Crash();
-        Assert.False(GameManager.IsGameOver);
+        Assert.False(GameManager.IsPlaying);
         Assert.False(pause.interactable);
         string said = Said();
         Assert.Contains("AudioSource.Play: crash", said);
@@ -197,7 +197,7 @@ public class GameTests
         SpriteRenderer circle = Drop("circle", -1.35f, -6f).GetComponent<SpriteRenderer>();
         Said();
         Game.Run("wait 0.05");
-        Assert.False(GameManager.IsGameOver);
+        Assert.False(GameManager.IsPlaying);
         Assert.False(pause.interactable);
         Assert.Contains("AudioSource.Play: miss", Said());
         Assert.Equal(0f, circle.color.a);
@@ -245,7 +245,7 @@ public class GameTests
         Game.Run("RetryBtn");
         Assert.True(frozen == null);
         Assert.Contains("| GamePlayPanel | score 0 | cars -4.04 4.04 |", Game.State());
-        Assert.True(GameManager.IsGameOver && GameManager.IsGameStart);
+        Assert.True(GameManager.IsPlaying && GameManager.IsGameStart);
     }
 
     [Fact]
