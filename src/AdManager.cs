@@ -188,12 +188,12 @@ using UnityEngine.SceneManagement;
 	public static Dictionary<string, GoogleMobileAdBanner> registerdBanners
 	{
 		get {
-			if (_refisterdBanners == null)
+			if (_registerdBanners == null)
 			{
-				_refisterdBanners = new Dictionary<string, GoogleMobileAdBanner>();
+				_registerdBanners = new Dictionary<string, GoogleMobileAdBanner>();
 			}
 
-			return _refisterdBanners;
+			return _registerdBanners;
 		}
 	}
 
@@ -205,7 +205,7 @@ using UnityEngine.SceneManagement;
 		}
 	}
 
-	private static Dictionary<string, GoogleMobileAdBanner> _refisterdBanners;
+	private static Dictionary<string, GoogleMobileAdBanner> _registerdBanners;
 
 	public string BannersUnityId;
 

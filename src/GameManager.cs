@@ -97,10 +97,10 @@ public class GameManager : MonoBehaviour {
 
 	void Update () {		
 		backBtnClick ();
-		decreseTimre ();
+		decreaseTimers ();
 	}
 	
-	void decreseTimre() {
+	void decreaseTimers() {
 		// Each timer counts down once per frame and is clamped to 0..1, so it never goes negative.
 		GreenleftTimer = Mathf.Clamp (GreenleftTimer-Time.deltaTime, 0, 1);
 		GreenrightTimer = Mathf.Clamp (GreenrightTimer-Time.deltaTime, 0, 1);
@@ -211,7 +211,7 @@ public class GameManager : MonoBehaviour {
 				GamePlay_panel.SetActive (false);
 				GamePlay_panel2.SetActive (false);
 			} else if (restartUI.activeInHierarchy ==true) {
-				UnityEngine.SceneManagement.SceneManager.LoadScene ("gameplay");
+				SceneManager.LoadScene ("gameplay");
 			}
 
 		}
@@ -288,8 +288,7 @@ public class GameManager : MonoBehaviour {
 			}
 			
 			
-			GPLeaderBoard currernt = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetLeaderBoard("YOUR_LEADERBOARD_ID");
-			long resu= currernt.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore;
+			long playerScore = board.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore;
 			
 		} else {
 			AndroidMessage.Create("Leader-Boards Loaded error: ", result.Message);

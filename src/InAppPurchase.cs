@@ -6,7 +6,7 @@ using UnityEngine;
 public class InAppPurchase : MonoBehaviour {
 	public const string REMOVE_ADS = "removeads";
 
-	private static bool ListnersAdded = false;
+	private static bool ListenersAdded = false;
 	private static bool _isInited = false;
 
 	public static void init() {
@@ -14,7 +14,7 @@ public class InAppPurchase : MonoBehaviour {
 
 		// Guards against subscribing the billing events twice, since GameManager calls this every
 		// time its scene starts.
-		if (ListnersAdded) {
+		if (ListenersAdded) {
 			return;
 		}
 
@@ -30,7 +30,7 @@ public class InAppPurchase : MonoBehaviour {
 		AndroidInAppPurchaseManager.Client.Connect ();
 		
 		// The flag is set only after Connect, so a second call never re-registers the product.
-		ListnersAdded = true;
+		ListenersAdded = true;
 	}
 
 
@@ -107,7 +107,7 @@ public class InAppPurchase : MonoBehaviour {
 		
 		if(result.IsSuccess) {
 			
-			AndroidInAppPurchaseManager.ActionRetrieveProducsFinished +=  OnRetrieveProductsFinised;
+			AndroidInAppPurchaseManager.ActionRetrieveProducsFinished +=  OnRetrieveProductsFinished;
 			AndroidInAppPurchaseManager.Client.RetrieveProducDetails();
 		}
 		
@@ -115,9 +115,9 @@ public class InAppPurchase : MonoBehaviour {
 		
 	}
 	
-	static void OnRetrieveProductsFinised(BillingResult result) {
+	static void OnRetrieveProductsFinished(BillingResult result) {
 		// One-shot handler; on failure _isInited stays false and nothing retries.
-		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinished;
 		//we are done loading prices and stuff, now we could use our store
 		if (result.IsSuccess) {
 			UpdateStoreData ();

@@ -28,7 +28,7 @@ public class Spawner : MonoBehaviour
                     // partner waits; the other side of each pair does the same to this one.
                     if (GameManager.GreenleftTimer <= 0f)
                     {
-                        Spawners();
+                        SpawnObject();
                         GameManager.GreenrightTimer = 1f;
                     }
 
@@ -37,7 +37,7 @@ public class Spawner : MonoBehaviour
                 {
                     if (GameManager.GreenrightTimer <= 0f)
                     {
-                        Spawners();
+                        SpawnObject();
                         GameManager.GreenleftTimer = 1f;
                     }
                 }
@@ -45,7 +45,7 @@ public class Spawner : MonoBehaviour
                 {
                     if (GameManager.YellowleftTimer <= 0f)
                     {
-                        Spawners();
+                        SpawnObject();
                         GameManager.YellowrightTimer = 1f;
                     }
                 }
@@ -53,7 +53,7 @@ public class Spawner : MonoBehaviour
                 {
                     if (GameManager.YellowrightTimer <= 0f)
                     {
-                        Spawners();
+                        SpawnObject();
                         GameManager.YellowleftTimer = 1f;
                     }
 
@@ -63,7 +63,7 @@ public class Spawner : MonoBehaviour
         }
     }
 
-    private void Spawners()
+    private void SpawnObject()
     {
         // With swapnRate 1 at 60 fps, val is about 0.017, so a shape appears about 98% of the
         // time; lower frame rates drop more turns.
@@ -72,8 +72,8 @@ public class Spawner : MonoBehaviour
         {
             // The int overload excludes its upper bound, so only objects[0] and objects[1] are
             // ever chosen.
-            int rn = Random.Range(0, 2);
-            var instance = Instantiate(objects[rn]);
+            int index = Random.Range(0, 2);
+            var instance = Instantiate(objects[index]);
             instance.transform.position = transform.position;
             instance.transform.parent = GameObject.Find("SpawnObjects").transform;
 

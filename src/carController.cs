@@ -12,7 +12,7 @@ public class carController : MonoBehaviour {
 	public static bool IsTheCarOnRight;
 	public Button firstBtn;
 	public Button secondBtn;
-	private bool IsplayTrue;
+	private bool IsPointerDown;
 
 
 
@@ -21,17 +21,16 @@ public class carController : MonoBehaviour {
 		// Screen.width / 2 is integer division, so an odd width such as 1081 gives 540.
 		middlePoint = Screen.width / 2;
 		Debug.Log ("mifpoints" + middlePoint);
-		// Both flags start true; for the left car true means the outer lane, for the right car
-		// true means the inner-side position.
+		// Both flags start true; for either car true means its outer lane, where it starts.
 		IsTheCarOnleft = true;
 		IsTheCarOnRight = true;
 		firstBtn.gameObject.SetActive (false);
 		secondBtn.gameObject.SetActive (false);
 	}
 	void Update () {		
-		CheckMousepress ();
+		ShowCarButtons ();
 	}
-	void CheckMousepress(){
+	void ShowCarButtons(){
 		// Buttons show only while playing: GameManager uses IsPlaying == true together with
 		// IsGameStart == true to mean a run is active.
 		if (GameManager.IsPlaying == true && GameManager.IsGameStart == true) {
@@ -84,10 +83,10 @@ public class carController : MonoBehaviour {
 		LeanTween.rotateZ (RightCar.gameObject, 0f, 0.01f);	
 	}
 	public void pointerDown(){
-		IsplayTrue = true;
+		IsPointerDown = true;
 	}
 	public void pointerDUp(){
-		IsplayTrue = false;
+		IsPointerDown = false;
 	}
 	
 }

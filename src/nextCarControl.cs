@@ -4,7 +4,7 @@ using UnityEngine;
 /// Single-car variant: moves the car between its starting lane and the lane 2.7 units to its right.
 /// </summary>
 public class nextCarControl : MonoBehaviour {
-	private bool IsplayTrue;
+	private bool IsPointerDown;
 	private float middlePoint;
 	private float startLaneX;
 	public GameObject LeftCar;
@@ -27,7 +27,7 @@ public class nextCarControl : MonoBehaviour {
 		if (GameManager.IsPlaying == true && GameManager.IsGameStart == true) {
 			// A move needs the pointer to be down on this object's control and a click in the same
 			// frame.
-			if (IsplayTrue == true && Input.GetMouseButtonDown (0)) {
+			if (IsPointerDown == true && Input.GetMouseButtonDown (0)) {
 				FindObjectOfType<soundManager> ().ButtonPresssmusic ();
 				MoveLeftCar ();
 			}
@@ -36,10 +36,10 @@ public class nextCarControl : MonoBehaviour {
 	}
 
 	public void pointerDown(){
-		IsplayTrue = true;
+		IsPointerDown = true;
 	}
 	public void pointerDUp(){
-		IsplayTrue = false;
+		IsPointerDown = false;
 	}
 
 	public void MoveLeftCar() {

@@ -14,11 +14,10 @@ public class objectController : MonoBehaviour
     private bool IsStart;
     public float timer;
     private int countCircleAnimation;
-    private Vector3 movedown;
     // Start is called before the first frame update
     void Start()
     {
-        pauseBtn = GameObject.Find("PauseBtn").transform.gameObject.GetComponent<Button>();
+        pauseBtn = GameObject.Find("PauseBtn").GetComponent<Button>();
         pauseBtn.interactable = true;
         Speed = 6f;
         IsStart = true;
@@ -28,18 +27,17 @@ public class objectController : MonoBehaviour
     void Update()
     {
 
-        moveSpawner();
+        moveDown();
     }
 
-    private void moveSpawner()
+    private void moveDown()
     {
         // IsPlaying reads true while the run is live; once a crash or miss sets it false, shapes
         // stop sliding down and freeze in place.
         if (GameManager.IsPlaying)
         {
             // Falls Speed units per second, whatever the frame rate.
-            movedown = new Vector3(0f, -Speed * Time.deltaTime, 0f);
-            transform.Translate(movedown);
+            transform.Translate(new Vector3(0f, -Speed * Time.deltaTime, 0f));
         }
 
     }
@@ -145,24 +143,24 @@ public class objectController : MonoBehaviour
 
         GameManager.IsPlaying = false;
 
-        Color A = this.gameObject.transform.GetComponent<SpriteRenderer>().color;
+        Color color = GetComponent<SpriteRenderer>().color;
 
-        A.a = 0f;
+        color.a = 0f;
 
-        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        GetComponent<SpriteRenderer>().color = color;
 
         yield return new WaitForSeconds(0.2f);
         // Color alpha is clamped to 0..1 when rendered, so 255 shows fully opaque.
-        A.a = 255f;
+        color.a = 255f;
 
-        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        GetComponent<SpriteRenderer>().color = color;
         yield return new WaitForSeconds(0.2f);
-        A.a = 0f;
+        color.a = 0f;
 
-        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        GetComponent<SpriteRenderer>().color = color;
         yield return new WaitForSeconds(0.2f);
 
-        A.a = 255f;
-        this.gameObject.transform.GetComponent<SpriteRenderer>().color = A;
+        color.a = 255f;
+        GetComponent<SpriteRenderer>().color = color;
     }
 }
